@@ -1,0 +1,11 @@
+namespace BumPlate
+{
+    class SqlQuerier
+    {
+        public SqlQuerier()
+        {
+
+        }
+
+    }
+}
