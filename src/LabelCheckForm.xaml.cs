@@ -25,6 +25,7 @@ namespace BumPlate
 
         private void Window_Loaded(object sender, RoutedEventArgs e)
         {
+            this.btnReprint.IsEnabled = mainWindow.config.RePrintEnable;
             this.txtInput.Focus();
         }
 
