@@ -108,13 +108,14 @@ namespace BumPlate
             if (index < 0)
                 return;
 
-            if (this.IdTable.Rows[index]["ID"].ToString() == mainWindow.loginInfo.ID)
+            DataRow row = ((DataRowView)this.dataGridId.SelectedItem).Row;
+            if (row["ID"].ToString() == mainWindow.loginInfo.ID)
             {
                 BKMessageBox.ShowDialog("You cannot delete yourself!");
                 return;
             }
 
-            IdTable.Rows[index].Delete();
+            row.Delete();
         }
 
         private void Submit_Click(object sender, RoutedEventArgs e)

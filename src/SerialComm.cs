@@ -121,6 +121,7 @@ namespace BumPlate
             int toRead = 0;
 
             int offsetNum = 0;  //오프셋 위치
+            System.Diagnostics.Stopwatch watch = System.Diagnostics.Stopwatch.StartNew();
 
             while (len < numBytes)
             {
@@ -135,6 +136,8 @@ namespace BumPlate
                         serialPort.Read(buffer, offsetNum, toRead);
                         offsetNum += toRead;
                     }
+                    else if (watch.ElapsedMilliseconds > Timeout)
+                        throw new TimeoutException();
                 }
                 catch (TimeoutException)
                 {
@@ -152,7 +155,7 @@ namespace BumPlate
                     len += toRead;   //합산
                     remain -= toRead;// 남은 데이터 수        
                 }
-                System.Threading.Thread.Sleep(0);
+                System.Threading.Thread.Sleep(1);
             }
             if (len > 0)
             {

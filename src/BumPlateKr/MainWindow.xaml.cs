@@ -289,7 +289,7 @@ namespace BumPlate
                     else
                     {
                         DisplayText(this.Notice, "DB Upload completed.");
-                        SetLableBackground(Result, Colors.MediumSeaGreen, "OK");
+                        SetLableBackground(Result, bCheckResult ? Colors.MediumSeaGreen : Colors.Salmon, bCheckResult ? "OK" : "NG");
                     }
                 }
                 else if (rt < 0)
@@ -520,8 +520,11 @@ namespace BumPlate
                 Thread.Sleep(1);
             }
 
-            if (bResult == -1)
+            if (bResult == 0)
+            {
+                bResult = -1;
                 error = "time out!";
+            }
 
             serialComm.Close();
             Logger.Instance.Debug("PlcStart return " + bResult.ToString());
@@ -764,7 +767,7 @@ namespace BumPlate
 
             if (File.Exists(strCodeFile) == false)
             {
-                BKMessageBox.ShowDialog(strCodeFile + " 파일이 없습니다!");                                
+                ShowMessageBox(strCodeFile + " 파일이 없습니다!");                                
                 return false;
             }
             try
@@ -792,7 +795,7 @@ namespace BumPlate
             catch (Exception e)
             {
                 Logger.Instance.Error(e.Message);
-                BKMessageBox.ShowDialog("prn 파일 작성 오류 : " + e.Message);                
+                ShowMessageBox("prn 파일 작성 오류 : " + e.Message);                
                 return false;
             }
             return true;

@@ -13,12 +13,12 @@ namespace BumPlateKr.Tests
     // SerialComm opens one end as MainWindow.PlcStart does; the test plays the PLC on the other.
     public class SerialCommTests
     {
-        static byte[] ReceiveFrame(SerialComm comm)
+        static byte[] ReceiveFrame(SerialComm comm, int expected = 4)
         {
             byte[] buffer = new byte[4];
             Task<int> receive = Task.Run(() => comm.Receive(buffer, 4));
             Assert.True(receive.Wait(5000), "Receive did not return");
-            Assert.Equal(4, receive.Result);
+            Assert.Equal(expected, receive.Result);
             return buffer;
         }
 
@@ -63,6 +63,10 @@ namespace BumPlateKr.Tests
                     Thread.Sleep(200);
                     Assert.Equal(new byte[] { 0x04, 0x00, 0x00, 0x00 }, ReceiveFrame(comm));
                     Assert.Equal(new byte[] { 0x00, 0x00, 0x00, 0x00 }, ReceiveFrame(comm));
+
+                    // a frame cut short: Receive gives up after the time-out given to Connect
+                    plc.Write(new byte[] { 0x02, 0x00 }, 0, 2);
+                    ReceiveFrame(comm, -1);
                 }
             }
             finally
