@@ -18,10 +18,6 @@ using System.Windows.Media.Imaging;
 using System.Xml;
 using System.Xml.Serialization;
 
-using MySqlDataReader = System.Data.SqlClient.SqlDataReader;
-using MySqlCommand = System.Data.SqlClient.SqlCommand;
-using MySqlConnection = System.Data.SqlClient.SqlConnection;
-
 using BkLogger;
 using BumPlateKr.Properties;
 using System.Windows.Threading;
@@ -46,7 +42,7 @@ namespace BumPlate
         bool bActivated;
         private SerialComm serialComm = new SerialComm();
         public bool AlreadyDonePlateAssy = false;
-        MySqlConnection sqlConnection;
+        SqlConnection sqlConnection;
         public string strJig;
 
         public string LotNo1st = "";
@@ -641,7 +637,7 @@ namespace BumPlate
 
                 try
                 {
-                    using (MySqlDataReader rdr = cmd.ExecuteReader())
+                    using (SqlDataReader rdr = cmd.ExecuteReader())
                     {
                         if (rdr.Read())
                         {
@@ -668,7 +664,7 @@ namespace BumPlate
                 SetIconDbStatus(1);
                 try
                 {
-                    using (MySqlDataReader rdr = cmd2.ExecuteReader())
+                    using (SqlDataReader rdr = cmd2.ExecuteReader())
                     {
                         if (rdr.Read())
                         {
@@ -695,7 +691,7 @@ namespace BumPlate
                 SetIconDbStatus(1);
                 try
                 {
-                    using (MySqlDataReader rdr = cmd3.ExecuteReader())
+                    using (SqlDataReader rdr = cmd3.ExecuteReader())
                     {
                         if (rdr.Read())
                         {
@@ -832,7 +828,7 @@ namespace BumPlate
 
                 try
                 {
-                    using (MySqlDataReader rdr = cmd.ExecuteReader())
+                    using (SqlDataReader rdr = cmd.ExecuteReader())
                     {
                         if (rdr.Read())
                             isExistData = true;
@@ -872,7 +868,7 @@ namespace BumPlate
             return bSaveResult;
         }
 
-        private bool InsertDb(MySqlConnection sqlConnection, string ScannedQR, string qrScanResult, string result, string error_code, ref string errorMsg)
+        private bool InsertDb(SqlConnection sqlConnection, string ScannedQR, string qrScanResult, string result, string error_code, ref string errorMsg)
         {
             bool bResult = false;
             SqlCommand cmd = new SqlCommand();
@@ -974,7 +970,7 @@ namespace BumPlate
             }
             return bResult;
         }
-        private bool UpdateDb(MySqlConnection sqlConnection, string ScannedQR, string qrScanResult, string result, string error_code, ref string errorMsg)
+        private bool UpdateDb(SqlConnection sqlConnection, string ScannedQR, string qrScanResult, string result, string error_code, ref string errorMsg)
         {
             bool bResult = false;
             // Start a local transaction
