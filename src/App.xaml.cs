@@ -22,20 +22,20 @@ namespace BumPlate
 
         private void Application_Startup(object sender, StartupEventArgs e)
         {
-            Process[] pname = Process.GetProcessesByName("BumPlateKr"); //동일한 이름을 갖고 있는 프로세스가 실행중인지
+            Process[] processes = Process.GetProcessesByName("BumPlateKr"); //동일한 이름을 갖고 있는 프로세스가 실행중인지
 
-            if (pname.Length > 1)
+            if (processes.Length > 1)
             {
                 BKMessageBox.ShowDialog("Application is already running!");
-                foreach (Process SBBpro in pname) //이미 실행중인 프로세스(첫번째 실행 프로세스)
+                foreach (Process process in processes) //이미 실행중인 프로세스(첫번째 실행 프로세스)
                 {
 
-                    if (SBBpro.Id != Process.GetCurrentProcess().Id) //다른 프로세스라면( 중복실행된 프로세스)
+                    if (process.Id != Process.GetCurrentProcess().Id) //다른 프로세스라면( 중복실행된 프로세스)
                     {
 
-                        ShowWindow(SBBpro.MainWindowHandle, 3);
-                        SetForegroundWindow(SBBpro.MainWindowHandle);
-                        BringWindowToTop(SBBpro.MainWindowHandle);
+                        ShowWindow(process.MainWindowHandle, 3);
+                        SetForegroundWindow(process.MainWindowHandle);
+                        BringWindowToTop(process.MainWindowHandle);
                     }
                 }
                 Environment.Exit(0);

@@ -81,14 +81,14 @@ namespace BumPlate
         }
         private void Window_ContentRendered(object sender, EventArgs e)
         {
-            JigBarcodeScan OwnerWindow = new JigBarcodeScan(this);        
-            OwnerWindow.WindowStartupLocation = WindowStartupLocation.CenterScreen;
-            OwnerWindow.ShowDialog();
+            JigBarcodeScan jigBarcodeScan = new JigBarcodeScan(this);        
+            jigBarcodeScan.WindowStartupLocation = WindowStartupLocation.CenterScreen;
+            jigBarcodeScan.ShowDialog();
 
-            if (OwnerWindow.DialogResult == true)
+            if (jigBarcodeScan.DialogResult == true)
             {
                 SetActivate(true);
-                strJig = OwnerWindow.strJig;
+                strJig = jigBarcodeScan.strJig;
             }                
             else
                 SetActivate(false);
