@@ -31,7 +31,6 @@ namespace BumPlate
 
         private void txtInput_KeyDown(object sender, KeyEventArgs e)
         {
-            var active = this.IsActive;
             if (e.Key == Key.Return)
             {
                 Logger.Instance.Debug("input string : " + InputString);

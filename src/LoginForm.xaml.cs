@@ -52,8 +52,7 @@ namespace BumPlate
             {
                 DataSet mainData = new DataSet();
                 mainData.ReadXml(file);
-                DataTable IdTable = new DataTable();
-                IdTable = mainData.Tables[0];
+                DataTable IdTable = mainData.Tables[0];
                 if (IdTable.Select("ID = '" + this.txtID.Text.Replace("'", "''") + "'").Count() <= 0)
                 {
                     BKMessageBox.ShowDialog("Only registered IDs can log in.");

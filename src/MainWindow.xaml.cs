@@ -191,7 +191,7 @@ namespace BumPlate
                     barcodeScan.Owner = this;
                     barcodeScan.WindowStartupLocation = WindowStartupLocation.CenterOwner;
                     barcodeScan.ShowDialog();
-                    bResult = barcodeScan.DialogResult == true ? true : false;
+                    bResult = barcodeScan.DialogResult == true;
                     bCanceled = barcodeScan.Canceled;
 
                     if (bResult)
@@ -729,7 +729,6 @@ namespace BumPlate
             dmSb.Append("1A" + modelInfo.SpecialInfo + strSwVer + DataMatrix.SEPERATOR);
             dmSb.Append('C' + strpcbaBarcode + DataMatrix.TRAILER);
             labelData.QRDataMatrix = dmSb.ToString();
-            int dmLen = labelData.QRDataMatrix.Length;
             Logger.Instance.Debug(labelData.QRDataMatrix);
 
             //datamatrix를 한자리에 qrcode문자열 CRLF가 들어가지 않게끔            
@@ -744,7 +743,6 @@ namespace BumPlate
             sbQR.Append("1A" + modelInfo.SpecialInfo + strSwVer);
             sbQR.Append('C' + strpcbaBarcode);
             labelData.QRCodeString = sbQR.ToString();
-            int strLen = labelData.QRCodeString.Length;
             Logger.Instance.Debug(labelData.QRCodeString);
 
             string dataMatrix = "[)>\\1E06\\1D";

@@ -7,7 +7,6 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Xml.Serialization;
 using BkLogger;
-using System.Security.Cryptography.X509Certificates;
 
 namespace BumPlate
 {
